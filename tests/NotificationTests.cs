@@ -12,7 +12,7 @@ public class NotificationTests
 {
     private static readonly WebApplicationFactory<Program> Factory = new();
     private readonly HttpClient client = Factory.CreateClient();
-    private readonly string id = Random.Shared.NextInt64(1, long.MaxValue).ToString();
+    private readonly long id = Random.Shared.NextInt64(1, long.MaxValue - 1);
 
     // The log once it holds the text, or after five seconds.
     private static async Task<string> LogAfter(string text)
@@ -34,14 +34,14 @@ public class NotificationTests
     [Fact]
     public async Task ThreeDsNotificationSendsEventOnItsChannel()
     {
-        var response = await client.PostAsJsonAsync("api/Notification/3ds-notification", new { ChannelID = "c" + id, TranID = long.Parse(id) });
+        var response = await client.PostAsJsonAsync("api/Notification/3ds-notification", new { ChannelID = "c" + id, TranID = id });
         Assert.Equal("{\"statusCode\":200,\"data\":{\"message\":\"Success\"}}", await response.Content.ReadAsStringAsync());
         var line = $"public-c{id} 3ds-event {{\"message\":{id}}}";
         Assert.Contains(line, await LogAfter(line));
 
-        response = await client.PostAsJsonAsync("api/Notification/3ds-notification", new { TranID = long.Parse(id) + 1 });
+        response = await client.PostAsJsonAsync("api/Notification/3ds-notification", new { TranID = id + 1 });
         Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
-        Assert.DoesNotContain($"{{\"message\":{long.Parse(id) + 1}}}", await LogAfter("never"));
+        Assert.DoesNotContain($"{{\"message\":{id + 1}}}", await LogAfter("never"));
     }
 
     [Fact]
