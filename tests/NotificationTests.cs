@@ -50,8 +50,9 @@ public class NotificationTests
         var response = await client.PostAsJsonAsync("api/Notification/sendMessage", new { title = "Hi", body = "There", deviceTokens = new[] { "a" + id, "b" + id } });
         var names = await response.Content.ReadFromJsonAsync<List<string>>();
         Assert.Equal(2, names!.Count);
-        Assert.Contains($"fcm a{id} Hi There {names[0]}", await LogAfter(""));
-        Assert.Contains($"fcm b{id} Hi There {names[1]}", await LogAfter(""));
+        var log = await LogAfter("");
+        Assert.Contains($"fcm a{id} Hi There {names[0]}", log);
+        Assert.Contains($"fcm b{id} Hi There {names[1]}", log);
 
         response = await client.PostAsJsonAsync("api/Notification/sendMessage", new { body = "There", deviceTokens = new[] { "c" + id } });
         Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
