@@ -42,6 +42,9 @@ public class NotificationTests
         response = await client.PostAsJsonAsync("api/Notification/3ds-notification", new { TranID = id + 1 });
         Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
         Assert.DoesNotContain($"{{\"message\":{id + 1}}}", await LogAfter("never"));
+
+        response = await client.PostAsJsonAsync("api/Notification/3ds-notification", new { ChannelID = "c d", TranID = id });
+        Assert.Equal("{\"statusCode\":500,\"data\":\"Invalid channel name: public-c d\"}", await response.Content.ReadAsStringAsync());
     }
 
     [Fact]

@@ -19,19 +19,19 @@ public class NotificationController : ControllerBase
     }
 
     [HttpGet("test")]
-    public IActionResult Test()
+    public async Task<IActionResult> Test()
     {
 
-        pusherNotificationManager.Init("test", 100);
+        await pusherNotificationManager.Init("test", 100);
         return Ok();
     }
     [HttpPost("3ds-notification")]
-    public IActionResult CardPaymentNotification(NotificationRequest request)
+    public async Task<IActionResult> CardPaymentNotification(NotificationRequest request)
     {
         try
         {
 
-            pusherNotificationManager.Init(request.ChannelID, request.TranID);
+            await pusherNotificationManager.Init(request.ChannelID, request.TranID);
             var response = new BaseResponse()
             {
                 StatusCode = 200,
@@ -51,7 +51,7 @@ public class NotificationController : ControllerBase
             var errorResponse = new BaseResponse
             {
                 StatusCode = 500,
-                Data = ex
+                Data = ex.Message
             };
             return new JsonResult(errorResponse)
             {

@@ -12,7 +12,7 @@ namespace LRNotificationService.Pusher
             Config = config;
 
         }
-        public async void Init(string channelId, long tranId)
+        public async Task Init(string channelId, long tranId)
         {
             PusherOptions options = new PusherOptions
             {

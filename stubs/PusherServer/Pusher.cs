@@ -1,8 +1,9 @@
 // Stand-in for the PusherServer client library, which NuGet here does not serve:
-// only the members that src/ uses. TriggerAsync posts the event to Pusher's HTTP API.
+// only the members that src/ uses. TriggerAsync checks the channel name and posts the event to Pusher's HTTP API.
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 
 namespace PusherServer;
 
@@ -39,6 +40,8 @@ public class Pusher : IPusher
 
     public async Task<ITriggerResult> TriggerAsync(string channelName, string eventName, object data)
     {
+        if (!Regex.IsMatch(channelName, "^[-a-zA-Z0-9_=@,.;]+$"))
+            throw new ArgumentException($"Invalid channel name: {channelName}");
         var body = JsonSerializer.Serialize(new { name = eventName, channels = new[] { channelName }, data = JsonSerializer.Serialize(data) });
         var path = $"/apps/{appId}/events";
         var query = $"auth_key={appKey}&auth_timestamp={DateTimeOffset.UtcNow.ToUnixTimeSeconds()}&auth_version=1.0"
