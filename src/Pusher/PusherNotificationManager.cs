@@ -25,10 +25,9 @@ namespace LRNotificationService.Pusher
                                      Config.AppSecret,
                                       options);
 
-            ITriggerResult result;
 
 
-                result = await pusher.TriggerAsync(
+                await pusher.TriggerAsync(
                                             "public-" + channelId,
                                             "3ds-event",
                                           new
